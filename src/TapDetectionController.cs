@@ -1,0 +1,88 @@
+using UnityEngine;
+
+namespace NordeTix
+{
+	public class TapDetectionController : MonoBehaviour
+	{
+
+		[SerializeField]
+		private float sensitivity = 0.1f;
+        
+		public int TapCount
+		{
+			get
+			{
+				return tapCount;
+			}
+		}   
+
+		[SerializeField]
+		private bool startSessionOnAwake = false;
+        
+		private bool isSessionActive = false;
+		private int tapCount = 0;
+		/// <summary>
+		/// Counts how long the button is held, not the gap between taps; a press shorter than
+		/// sensitivity seconds counts as a tap.
+		/// </summary>
+		private float timeBetweenTouches = 0.0f;
+        
+        
+		/// <summary>
+		/// Starts the session.
+		/// </summary>
+		public void StartSession()
+		{
+			isSessionActive = true;
+			// Starting a session always resets the count; ending one keeps TapCount readable.
+			tapCount = 0;
+		}
+        
+
+		/// <summary>
+		/// Ends the session.
+		/// </summary>
+		public void EndSession()
+		{
+			isSessionActive = false;
+		}
+        
+      
+
+
+		void Awake()
+		{
+			if (startSessionOnAwake == true)
+			{
+				StartSession();
+			}
+		}
+
+		void Update()
+		{
+			if (isSessionActive == true)
+			{
+				DetectTapEvents();
+			}
+		}
+
+		void DetectTapEvents()
+		{
+			if (Input.GetMouseButton(0) == true)
+			{
+				timeBetweenTouches += Time.deltaTime;
+			}
+
+
+			if (Input.GetMouseButtonUp(0) == true)
+			{
+				if (timeBetweenTouches < sensitivity)
+				{
+					tapCount++;
+				}
+				// Reset on every release, so long presses never add to the next tap.
+				timeBetweenTouches = 0.0f;
+			}
+		}
+	}
+}
