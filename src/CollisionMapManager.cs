@@ -34,5 +34,15 @@ namespace NordeTix
                 colliderToObjectMap.Add(collider, obj);
             }
         }
+
+        /// <summary>
+        /// The object registered for the collider, or null when there is none of that type.
+        /// </summary>
+        public T GetObjectByCollider<T>(Collider2D collider) where T : Object
+        {
+            Object obj;
+            colliderToObjectMap.TryGetValue(collider, out obj);
+            return obj as T;
+        }
     }
 }

@@ -20,6 +20,11 @@ namespace NordeTix.DebugMenu
 		public DebugButtonAttribute(string name) : base(name) {}
 	}
 
+	public class DebugToggleAttribute : DebugBaseAttribute
+	{
+		public DebugToggleAttribute(string name) : base(name) {}
+	}
+
 	public class DebugClassAttribute : DebugBaseAttribute
 	{
 		public DebugClassAttribute(string name) : base(name) {}

@@ -1,0 +1,29 @@
+namespace NordeTix.Localization
+{
+	/// <summary>
+	/// One key per text the screens show; key i is line i of a language file.
+	/// </summary>
+	public enum LocalizationKey
+	{
+		Play,
+		Best,
+		Score,
+		Coins,
+		Speed,
+		TripleShot,
+		Max,
+		NextToyAt,
+		NewToyUnlocked,
+		PrivacyPolicyTitle,
+		PrivacyPolicyText,
+		Accept,
+		OutOfLivesTitle,
+		WatchVideoToRevive,
+		NoThanks,
+		GameOverTitle,
+		DoubleCoins,
+		Continue,
+		NewHighScore,
+		HoldToShoot
+	}
+}

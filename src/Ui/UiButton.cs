@@ -1,0 +1,17 @@
+using System;
+using UnityEngine.UI;
+
+namespace NordeTix.Ui {
+    /// <summary>
+    /// A Button whose click calls the one callback bound last.
+    /// </summary>
+    public class UiButton : Button {
+        private Action onClickCallback;
+
+        public void BindEvent(Action onClickCallback) => this.onClickCallback = onClickCallback;
+
+        private void Awake() {
+            onClick.AddListener(() => onClickCallback?.Invoke());
+        }
+    }
+}
