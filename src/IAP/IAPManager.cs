@@ -17,14 +17,11 @@ namespace NordeTix.IAP
         public event Action<IStoreController, IExtensionProvider> OnInitialized;
 
         /// <summary>
-        /// Initialized on the first Start, after every listener has hooked OnInitialized in Awake.
+        /// The store answers later, through OnInitialized.
         /// </summary>
-        private void Start()
+        public override void OnCreate()
         {
-            if (storeController != null)
-            {
-                return;
-            }
+            base.OnCreate();
 
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             for (int i = 0; i < nonConsumableProductIds.Length; i++)

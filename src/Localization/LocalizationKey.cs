@@ -11,9 +11,7 @@ namespace NordeTix.Localization
 		Coins,
 		Speed,
 		TripleShot,
-		Max,
 		NextToyAt,
-		NewToyUnlocked,
 		PrivacyPolicyTitle,
 		PrivacyPolicyText,
 		Accept,
@@ -23,7 +21,6 @@ namespace NordeTix.Localization
 		GameOverTitle,
 		DoubleCoins,
 		Continue,
-		NewHighScore,
 		HoldToShoot
 	}
 }

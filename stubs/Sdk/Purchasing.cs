@@ -128,8 +128,9 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            StoreStandIn.store = new StoreStandIn(listener, builder.products);
-            listener.OnInitialized(StoreStandIn.store, StoreStandIn.store);
+            StoreStandIn store = new StoreStandIn(listener, builder.products);
+            StoreStandIn.store = store;
+            EngineHost.AtEndOfFrame(() => listener.OnInitialized(store, store));
         }
     }
 

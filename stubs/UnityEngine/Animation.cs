@@ -69,19 +69,23 @@ namespace UnityEngine
         }
     }
 
+    public enum AnimatorUpdateMode
+    {
+        Normal, UnscaledTime
+    }
+
     public class Animator : Behaviour
     {
         /// <summary>Clips by the trigger or state name that starts them.</summary>
         public List<AnimationClip> clips = new List<AnimationClip>();
 
+        public AnimatorUpdateMode updateMode;
+
         private readonly ClipPlayer player = new ClipPlayer();
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        public string lastTrigger { get; private set; }
-
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             Play(name);
         }
 
@@ -108,7 +112,7 @@ namespace UnityEngine
 
         private void Update()
         {
-            player.Advance(gameObject, Time.deltaTime);
+            player.Advance(gameObject, updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
         }
     }
 

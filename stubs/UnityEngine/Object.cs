@@ -118,6 +118,8 @@ namespace UnityEngine
         internal bool isPrefab;
         private bool active = true;
 
+        public int layer { get; set; }
+
         public GameObject() : this("New Game Object")
         {
         }

@@ -72,12 +72,27 @@ namespace UnityEngine
     public static class Physics2D
     {
         private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
         internal static void ResetContacts()
         {
             contacts.Clear();
+            ignoredLayers.Clear();
+        }
+
+        /// <summary>The project's layer collision matrix: pairs of layers that never touch.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
+            else
+            {
+                ignoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            }
         }
 
         internal static void Step()
@@ -97,7 +112,9 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i];
                     Collider2D b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && Overlap(a, b))
+                    int layerA = Mathf.Min(a.gameObject.layer, b.gameObject.layer);
+                    int layerB = Mathf.Max(a.gameObject.layer, b.gameObject.layer);
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && !ignoredLayers.Contains((layerA, layerB)) && Overlap(a, b))
                     {
                         now.Add((a, b));
                         if (!contacts.Contains((a, b)))

@@ -134,6 +134,11 @@ namespace UnityEngine
             EngineHost.Quit();
         }
 
+        internal static void ResetLog()
+        {
+            logMessageReceived = null;
+        }
+
         internal static void Log(string message, string stackTrace, LogType type)
         {
             Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
