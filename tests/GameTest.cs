@@ -43,13 +43,29 @@ namespace NordeTix.Tests
             }
         }
 
-        /// <summary>Launches and starts a match.</summary>
+        /// <summary>Launches and starts a match, one frame in.</summary>
         protected LevelController Play()
         {
             Launch();
             Do("tap PlayButton");
+            EngineHost.Frame();
             return States.GetCurrentLogicController<MainLogicController>().GetLevelController();
         }
+
+        /// <summary>Clears the belts and parks a blocker high above them, so no segment spawns for a while.</summary>
+        protected static void Quiet(LevelController level)
+        {
+            level.OnReset();
+            level.PutItemOnLane(0, ConveyorBeltItemType.Dummy, 100f);
+        }
+
+        /// <summary>Holds the finger over a belt.</summary>
+        protected void Hold(int lane)
+        {
+            Do("press " + LaneScreenX[lane] + " 500");
+        }
+
+        protected static readonly int[] LaneScreenX = { 252, 444, 636, 828 };
 
         protected string Do(string command)
         {
