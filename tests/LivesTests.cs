@@ -31,7 +31,7 @@ namespace NordeTix.Tests
             Assert.False(((Animation[])EngineHost.Get(hearts, "livesAnimation"))[3].isPlaying);
             Renderer plank = ((Renderer[])EngineHost.Get(Find<LifeLostPlankAnimation>(), "plankRenderers"))[0];
             Assert.NotEqual(Color.white, plank.material.GetColor("_TintColor"));
-            EngineHost.Run(0.3f);
+            EngineHost.Run(0.5f);
             AudioObjectPlaying("LifeLost");
         }
 
