@@ -77,6 +77,12 @@ namespace NordeTix.Tests
             return UnityEngine.Object.FindObjectOfType<T>();
         }
 
+        /// <summary>The component of that type on the active object of that name.</summary>
+        protected static T Named<T>(string name) where T : Component
+        {
+            return EngineHost.Roots.SelectMany(root => root.GetComponentsInChildren<T>()).First(c => c.name == name && c.gameObject.activeInHierarchy);
+        }
+
         public void Dispose()
         {
             EngineHost.Quit();
