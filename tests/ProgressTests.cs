@@ -136,10 +136,10 @@ namespace NordeTix.Tests
             Assert.Equal(0, Stats.GetToyCollectionLevel(ConveyorBeltItemType.HidingToy));
             Assert.Equal("20", TextOf("UnlockScoreText"));
 
-            EngineHost.Run(1.6f);
+            EngineHost.Run(0.6f);
+            Assert.Contains(Find<Audio.AudioManager>().GetComponentsInChildren<AudioSource>(), source => source.isPlaying && source.clip.name == "NewToyUnlocked");
+            EngineHost.Run(1f);
             Assert.Equal("40", TextOf("UnlockScoreText"));
-            EngineHost.Run(1.6f);
-            Assert.Contains(Find<Audio.AudioManager>().GetComponentsInChildren<AudioSource>(true), source => source.clip == null || source.clip.name == "NewToyUnlocked");
 
             Do("tap ContinueButton");
             ToyCollectionController shelf = Find<ToyCollectionController>();

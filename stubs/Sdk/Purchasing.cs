@@ -1,5 +1,6 @@
 // Stand-in for the Unity IAP store. It answers unpaid: no product has a receipt and every purchase
-// fails, unless a test's own call to StoreStandIn.MarkPurchased marks a product bought.
+// fails, unless a test's own call to StoreStandIn.MarkPurchased marks a product bought. Like the
+// store's server, it keeps what was bought across launches.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -155,24 +156,35 @@ namespace UnityEngine.Purchasing
             purchased.Add(productId);
         }
 
-        internal static void Reset()
+        /// <summary>For a test's own call only: the store forgets every purchase.</summary>
+        public static void ClearPurchases()
         {
             purchased.Clear();
+        }
+
+        internal static void Reset()
+        {
             store = null;
         }
 
         public void InitiatePurchase(string productId)
         {
+            Buy(productId, listener);
+        }
+
+        /// <summary>Answers the listener that asked: bought only when marked so.</summary>
+        internal void Buy(string productId, IStoreListener answerTo)
+        {
             Product product = products.WithID(productId);
             if (product != null && product.hasReceipt)
             {
                 Debug.Log("Store: purchased " + productId);
-                listener.ProcessPurchase(new PurchaseEventArgs(product));
+                answerTo.ProcessPurchase(new PurchaseEventArgs(product));
             }
             else
             {
                 Debug.Log("Store: purchase of " + productId + " failed, payment declined");
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                answerTo.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
         }
     }
@@ -195,7 +207,7 @@ namespace UnityEngine.Purchasing
                 return;
             }
 
-            StoreStandIn.store.InitiatePurchase(productId);
+            StoreStandIn.store.Buy(productId, this);
         }
 
         public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
