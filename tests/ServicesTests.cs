@@ -170,7 +170,7 @@ namespace NordeTix.Tests
             Example.Program.Start(Data);
             for (int frame = 0; frame < 11; frame++)
             {
-                Thread.Sleep(30);
+                Thread.Sleep(100);
                 EngineHost.Frame();
             }
         }
