@@ -40,8 +40,8 @@ namespace NordeTix
                     for (int i = 0; i < sims; i++)
                     {
                         var w = ps[j].main.simulationSpace == ParticleSystemSimulationSpace.World
-                        ? ps[j].transform.TransformPoint(particles[i].position)
-                        : particles[i].position;
+                        ? particles[i].position
+                        : ps[j].transform.TransformPoint(particles[i].position);
 
                         ConveyorBeltController closestLaneController = levelController.GetConveyorBeltControllerFromPositionX(w.x);
                         

@@ -240,5 +240,38 @@ namespace NordeTix
         private static LevelData levelData;
         
         private static Texture2D emptyTex;
+
+        /// <summary>
+        /// Cell drawer of the grid: a click on the cell paints it with the selected brush, and the
+        /// cell shows its type's texture from the LevelData map, a blank one when there is none.
+        /// </summary>
+        private static ConveyorBeltItemType DrawColoredEnumElement(Rect rect, ConveyorBeltItemType value)
+        {
+            if (Event.current.type == EventType.MouseDown && rect.Contains(Event.current.mousePosition))
+            {
+                value = activeConveyorBeltItemType;
+                GUI.changed = true;
+                Event.current.Use();
+            }
+
+            if (levelData == null)
+            {
+                levelData = Resources.Load<LevelData>("LevelData");
+            }
+
+            if (emptyTex == null)
+            {
+                emptyTex = new Texture2D(1, 1);
+            }
+
+            Texture texture;
+            if (levelData == null || !levelData.ToyTypeToTextureMap.TryGetValue(value, out texture))
+            {
+                texture = emptyTex;
+            }
+
+            GUI.DrawTexture(rect, texture);
+            return value;
+        }
     }
 }
