@@ -27,18 +27,14 @@ namespace Tapdaq
         public bool IsVideoEvent() => adType == "VIDEO";
 
         public bool IsInterstitialEvent() => adType == "INTERSTITIAL";
-
-        public bool IsRewardedVideoEvent() => adType == "REWARD_AD";
     }
 
     public class TDAdError
     {
-        public string message;
     }
 
     public class TDVideoReward
     {
-        public string Tag;
         public bool RewardValid;
     }
 
@@ -77,14 +73,8 @@ namespace Tapdaq
         private static readonly HashSet<string> ready = new HashSet<string>();
         private static bool initialised;
 
-        public static TDStatus ConsentCcpa { get; private set; } = TDStatus.UNKNOWN;
-
-        public static TDStatus ConsentCoppa { get; private set; } = TDStatus.UNKNOWN;
-
         public static void InitWithConsent(TDStatus gdpr, TDStatus ccpa, TDStatus coppa)
         {
-            ConsentCcpa = ccpa;
-            ConsentCoppa = coppa;
             initialised = true;
             ready.Clear();
             Debug.Log($"Tapdaq: initialised (GDPR {gdpr}, CCPA {ccpa}, COPPA {coppa})");
@@ -136,7 +126,7 @@ namespace Tapdaq
             TDCallbacks.Displayed(e);
             if (adType == "REWARD_AD")
             {
-                TDCallbacks.Validated(new TDVideoReward { Tag = tag, RewardValid = true });
+                TDCallbacks.Validated(new TDVideoReward { RewardValid = true });
             }
 
             TDCallbacks.Closed(e);

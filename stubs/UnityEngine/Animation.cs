@@ -95,8 +95,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value;
 
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-
         public void SetFloat(string name, float value) => parameters[name] = value;
 
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;

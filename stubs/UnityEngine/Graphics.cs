@@ -33,13 +33,6 @@ namespace UnityEngine
             return new Vector3(x, y, center.z + position.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 center = transform.position;
-            float x = ((position.x - center.x) / (2f * m_OrthographicSize * aspect) + 0.5f) * Screen.width;
-            float y = ((position.y - center.y) / (2f * m_OrthographicSize) + 0.5f) * Screen.height;
-            return new Vector3(x, y, position.z - center.z);
-        }
     }
 
     public class Renderer : Component
@@ -200,11 +193,9 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
 
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { rect = rect };
         }
     }
 

@@ -21,8 +21,6 @@ namespace UnityEngine
 
         public static Vector2 one => new Vector2(1, 1);
 
-        public static Vector2 up => new Vector2(0, 1);
-
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -70,17 +68,11 @@ namespace UnityEngine
 
         public static Vector3 left => new Vector3(-1, 0, 0);
 
-        public static Vector3 right => new Vector3(1, 0, 0);
-
-        public static Vector3 forward => new Vector3(0, 0, 1);
-
         public static Vector3 back => new Vector3(0, 0, -1);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
@@ -195,8 +187,6 @@ namespace UnityEngine
 
         public static Color red => new Color(1, 0, 0);
 
-        public static Color clear => new Color(0, 0, 0, 0);
-
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -240,10 +230,6 @@ namespace UnityEngine
             size = hi - lo;
         }
 
-        public bool Intersects(Bounds other)
-        {
-            return min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y;
-        }
     }
 
     [Serializable]
@@ -323,7 +309,6 @@ namespace UnityEngine
             return min + (float)generator.NextDouble() * (max - min);
         }
 
-        public static float value => (float)generator.NextDouble();
     }
 
     [Serializable]
@@ -359,14 +344,6 @@ namespace UnityEngine
             m_Keys.AddRange(keys);
             m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
         }
-
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { m_Keys = new List<Keyframe>(value); }
-        }
-
-        public int length => m_Keys.Count;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

@@ -70,12 +70,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)EngineHost.Clone(original, parent, worldPositionStays, null);
+            return (T)EngineHost.Clone(original, parent, false, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -86,15 +81,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             EngineHost.Destroy(obj);
-        }
-
-        public static void Destroy(Object obj, float delay)
-        {
-            EngineHost.Destroy(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object obj)
-        {
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -319,32 +305,13 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineHost.coroutines.Remove(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.coroutines.RemoveAll(c => c.owner == this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 
@@ -405,8 +372,6 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
 
         public virtual bool isDone { get; internal set; }
-
-        public float progress => isDone ? 1f : 0f;
 
         internal override bool Done => isDone;
     }

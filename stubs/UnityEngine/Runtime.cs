@@ -22,13 +22,10 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static int frameCount { get; private set; }
-
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDeltaTime;
 
         internal static void BeginFrame(float realDelta)
         {
-            frameCount++;
             unscaledDeltaTime = realDelta;
             unscaledTime += realDelta;
             frameDeltaTime = realDelta * timeScale;
@@ -38,7 +35,6 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             time = unscaledTime = unscaledDeltaTime = frameDeltaTime = 0;
-            frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }
@@ -49,14 +45,11 @@ namespace UnityEngine
         private static bool held;
         private static bool pendingDown;
         private static bool pendingUp;
-        private static bool down;
         private static bool up;
 
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButton(int button) => button == 0 && held;
-
-        public static bool GetMouseButtonDown(int button) => button == 0 && down;
 
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
@@ -73,7 +66,6 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            down = pendingDown;
             up = pendingUp && (held || pendingDown);
             held = (held || pendingDown) && !pendingUp;
             pendingDown = pendingUp = false;
@@ -81,7 +73,7 @@ namespace UnityEngine
 
         internal static void ResetInput()
         {
-            held = down = up = pendingDown = pendingUp = false;
+            held = up = pendingDown = pendingUp = false;
             mousePosition = Vector3.zero;
         }
     }
@@ -151,16 +143,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Application.Log(message?.ToString(), string.Empty, LogType.Log);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Application.Log(message?.ToString(), string.Empty, LogType.Warning);
-        }
-
-        public static void LogError(object message)
-        {
-            Application.Log(message?.ToString(), string.Empty, LogType.Error);
         }
 
         public static void LogException(Exception exception)

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Transform and RectTransform: a parent/child tree with local
 // position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -42,8 +41,6 @@ namespace UnityEngine
             get { return parentTransform is null ? localRotation : parentTransform.rotation * localRotation; }
             set { localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -128,11 +125,6 @@ namespace UnityEngine
             }
 
             return null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(children).GetEnumerator();
         }
     }
 

@@ -51,10 +51,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners += call;
 
-        public void RemoveListener(UnityAction call) => listeners -= call;
-
-        public void RemoveAllListeners() => listeners = null;
-
         public void Invoke()
         {
             InvokePersistent(Array.Empty<object>());
