@@ -18,11 +18,11 @@ namespace NordeTix.Example
     /// </summary>
     public static partial class Scenes
     {
-        public const int ToyLayer = 8;
-        public const int ShotLayer = 9;
-        public const int EnemyShotLayer = 10;
-        public const int PlayerLayer = 11;
-        public const int BombLayer = 12;
+        private const int ToyLayer = 8;
+        private const int ShotLayer = 9;
+        private const int EnemyShotLayer = 10;
+        private const int PlayerLayer = 11;
+        private const int BombLayer = 12;
         public const string NoAdsProductId = "com.nordetix.toysplash.remove_ads";
 
         public static readonly float[] LaneX = { -1.5f, -0.5f, 0.5f, 1.5f };

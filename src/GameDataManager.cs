@@ -34,7 +34,7 @@ namespace NordeTix
             Save();
         }
 
-        public void Save()
+        private void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonUtility.ToJson(GameData));
