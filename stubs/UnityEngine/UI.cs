@@ -9,10 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     [Serializable]
     public class PersistentCall
     {
@@ -61,28 +57,18 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] private UnityAction<T0> listeners;
-
-        public void AddListener(UnityAction<T0> call) => listeners += call;
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            listeners?.Invoke(arg0);
         }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        [NonSerialized] private UnityAction<T0, T1> listeners;
-
-        public void AddListener(UnityAction<T0, T1> call) => listeners += call;
-
         public void Invoke(T0 arg0, T1 arg1)
         {
             InvokePersistent(new object[] { arg0, arg1 });
-            listeners?.Invoke(arg0, arg1);
         }
     }
 }
