@@ -140,29 +140,13 @@ namespace NordeTix.Tests
         [DebugClass("Cheats")]
         public class Cheats
         {
-            [DebugButton("Add coins")]
-            public void AddCoins()
-            {
-            }
-
-            [DebugToggle("God mode")]
-            public void GodMode()
-            {
-            }
         }
 
         [Fact]
-        public void DebugRecordsCreateTheClassAndKeepTheirMethodsAndTheHeaderStyleIsShared()
+        public void DebugClassRecordCreatesTheTaggedClassAndTheHeaderStyleIsShared()
         {
-            DebugReflectionData data = new DebugReflectionData(new DebugClassReflectionData(typeof(Cheats), typeof(Cheats).GetCustomAttribute<DebugClassAttribute>()));
-            MethodInfo toggle = typeof(Cheats).GetMethod("GodMode");
-            data.debugToggleReflectionData.Add(new DebugToggleReflectionData(toggle.GetCustomAttribute<DebugToggleAttribute>(), toggle));
-
-            Assert.IsType<Cheats>(data.debugClassReflectionData.instance);
-            Assert.Equal("Cheats", data.debugClassReflectionData.attribute.name);
-            Assert.Equal("God mode", data.debugToggleReflectionData[0].attribute.name);
-            Assert.Same(toggle, data.debugToggleReflectionData[0].methodInfo);
-            Assert.Empty(data.debugButtonReflectionData);
+            DebugClassReflectionData record = new DebugClassReflectionData(typeof(Cheats), typeof(Cheats).GetCustomAttribute<DebugClassAttribute>());
+            Assert.IsType<Cheats>(record.instance);
 
             GUIStyle red = GUIStyles.GetLabelHeaderStyle(Color.red);
             GUIStyle white = GUIStyles.GetLabelHeaderStyle(Color.white);

@@ -82,7 +82,8 @@ namespace NordeTix.Tests
 
             Launch(acceptPrivacyPolicy: false);
             Assert.Null(Find<PrivacyPolicyDialogState>());
-            Assert.Contains("> tap PlayButton", Do("tap PlayButton"));
+            Assert.Equal("> tap PlayButton", Do("tap PlayButton"));
+            Assert.IsType<MainGameState>(States.GetCurrentGameState());
         }
     }
 }

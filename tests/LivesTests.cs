@@ -97,6 +97,16 @@ namespace NordeTix.Tests
             Escape(level, 5);
             EngineHost.Run(1f);
             Assert.NotNull(Find<GameOverDialogState>());
+
+            Do("tap ContinueButton");
+            Do("tap PlayButton");
+            EngineHost.Frame();
+            level = States.GetCurrentLogicController<MainLogicController>().GetLevelController();
+            Quiet(level);
+            Stats.AddCurrentMatchScore(11);
+            Escape(level, 5);
+            EngineHost.Run(1f);
+            Assert.NotNull(Find<OutOfLivesDialogState>());
         }
     }
 }

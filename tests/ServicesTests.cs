@@ -155,8 +155,9 @@ namespace NordeTix.Tests
 
                 service.Stop();
                 RunLoadingInRealTime();
-                Assert.Contains("IPLocation: QueryLocation() location=SI", Printed);
-                Assert.NotNull(Find<GameStateManager>());
+                Assert.Equal(2, Count("IPLocation: QueryLocation() location=SI"));
+                Assert.Equal("SI", IPLocation.Location);
+                Assert.IsType<HomeGameState>(States.GetCurrentGameState());
             }
             finally
             {

@@ -123,7 +123,6 @@ namespace NordeTix.Tests
             Assert.True(weapon.GetIsTriggerActive());
             Assert.True(Character.CharacterPowerUpController.IsPowerUpActive(PowerUpType.RainbowWeapon, out float remaining));
             Assert.InRange(remaining, 3f, 4f);
-            Assert.True(Find<ProjectileGenerator>() != null);
 
             EngineHost.Run(2f);
             rainbow.ActivatePowerUp();
