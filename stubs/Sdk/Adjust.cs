@@ -7,12 +7,11 @@ namespace com.adjust.sdk
 {
     public enum AdjustEnvironment
     {
-        Sandbox, Production
     }
 
     public enum AdjustLogLevel
     {
-        Verbose, Debug, Info, Warn, Error, Assert, Suppress
+        Info, Suppress
     }
 
     public class AdjustEventSuccess

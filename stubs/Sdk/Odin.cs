@@ -3,14 +3,6 @@
 using System;
 using UnityEngine;
 
-namespace Sirenix.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class OdinSerializeAttribute : Attribute
-    {
-    }
-}
-
 namespace Sirenix.OdinInspector
 {
     public class SerializedMonoBehaviour : MonoBehaviour
@@ -23,7 +15,7 @@ namespace Sirenix.OdinInspector
 
     public enum ButtonSizes
     {
-        Small, Medium, Large, Gigantic
+        Medium
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]

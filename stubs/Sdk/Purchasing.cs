@@ -10,35 +10,31 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable, NonConsumable, Subscription
+        NonConsumable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+        PurchasingUnavailable, PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable, NoProductsAvailable, AppNotKnown
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete, Pending
+        Complete
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
@@ -66,8 +62,6 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<Product> products = new List<Product>();
 
-        public Product[] all => products.ToArray();
-
         public Product WithID(string id) => products.FirstOrDefault(p => p.definition.id == id);
     }
 
@@ -84,8 +78,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -120,7 +112,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -129,7 +121,7 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            StoreStandIn store = new StoreStandIn(listener, builder.products);
+            StoreStandIn store = new StoreStandIn(builder.products);
             StoreStandIn.store = store;
             EngineHost.AtEndOfFrame(() => listener.OnInitialized(store, store));
         }
@@ -140,11 +132,9 @@ namespace UnityEngine.Purchasing
     {
         internal static readonly HashSet<string> purchased = new HashSet<string>();
         internal static StoreStandIn store;
-        private readonly IStoreListener listener;
 
-        internal StoreStandIn(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
+        internal StoreStandIn(IEnumerable<ProductDefinition> definitions)
         {
-            this.listener = listener;
             products.products.AddRange(definitions.Select(d => new Product(d)));
         }
 
@@ -165,11 +155,6 @@ namespace UnityEngine.Purchasing
         internal static void Reset()
         {
             store = null;
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            Buy(productId, listener);
         }
 
         /// <summary>Answers the listener that asked: bought only when marked so.</summary>

@@ -9,7 +9,7 @@ namespace Tapdaq
 {
     public enum TDStatus
     {
-        FALSE, TRUE, UNKNOWN
+        FALSE, TRUE
     }
 
     public class TDAdEvent

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public float time;
         public string functionName;
-        public string stringParameter;
     }
 
     public class AnimationClip : Object
@@ -58,7 +57,7 @@ namespace UnityEngine
             {
                 if (animationEvent.time > from && animationEvent.time <= time && clip == playing)
                 {
-                    EngineHost.SendMessage(target, animationEvent.functionName, animationEvent.stringParameter);
+                    EngineHost.SendMessage(target, animationEvent.functionName, null);
                 }
             }
 
@@ -71,7 +70,7 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode
     {
-        Normal, UnscaledTime
+        UnscaledTime = 1
     }
 
     public class Animator : Behaviour
@@ -82,7 +81,6 @@ namespace UnityEngine
         public AnimatorUpdateMode updateMode;
 
         private readonly ClipPlayer player = new ClipPlayer();
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void SetTrigger(string name)
         {
@@ -93,11 +91,13 @@ namespace UnityEngine
         {
         }
 
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+        }
 
-        public void SetFloat(string name, float value) => parameters[name] = value;
-
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
+        public void SetFloat(string name, float value)
+        {
+        }
 
         public void Play(string stateName)
         {
@@ -146,7 +146,7 @@ namespace UnityEngine
 
     public enum ParticleSystemSimulationSpace
     {
-        Local, World, Custom
+        World = 1
     }
 
     public class ParticleSystem : Component
@@ -190,10 +190,11 @@ namespace UnityEngine
             }
         }
 
+        private const float EmissionRate = 10f;
+
         public float duration = 1f;
         public bool loop;
         public float startLifetime = 1f;
-        public float emissionRate = 10f;
         public int maxParticles = 100;
         public ParticleSystemSimulationSpace simulationSpace;
         public MinMaxGradient startColor = Color.white;
@@ -272,7 +273,7 @@ namespace UnityEngine
 
             if (playing)
             {
-                toEmit += emissionRate * delta;
+                toEmit += EmissionRate * delta;
                 Emit((int)toEmit);
                 toEmit -= (int)toEmit;
                 time += delta;

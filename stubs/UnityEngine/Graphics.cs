@@ -175,7 +175,7 @@ namespace UnityEngine
 
     public enum RenderTextureReadWrite
     {
-        Default, Linear, sRGB
+        sRGB
     }
 
     public class RenderTexture : Texture
@@ -209,7 +209,7 @@ namespace UnityEngine
 
     public enum FontStyle
     {
-        Normal, Bold, Italic, BoldAndItalic
+        Bold = 1
     }
 
     [Serializable]

@@ -9,11 +9,10 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public abstract Bounds bounds { get; }
 
-        internal Vector2 Center => (Vector2)transform.position + new Vector2(offset.x * transform.lossyScale.x, offset.y * transform.lossyScale.y);
+        internal Vector2 Center => transform.position;
     }
 
     public class BoxCollider2D : Collider2D
@@ -34,9 +33,10 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
+        private const float Mass = 1f;
+        private static readonly Vector2 Gravity = new Vector2(0, -9.81f);
+
         public bool isKinematic;
-        public float mass = 1f;
-        public float gravityScale = 1f;
 
         public Vector2 velocity { get; set; }
 
@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                velocity += force * (Time.fixedDeltaTime / mass);
+                velocity += force * (Time.fixedDeltaTime / Mass);
             }
         }
 
@@ -64,7 +64,7 @@ namespace UnityEngine
                 return;
             }
 
-            velocity += Physics2D.gravity * (gravityScale * delta);
+            velocity += Gravity * delta;
             position += velocity * delta;
         }
     }
@@ -73,8 +73,6 @@ namespace UnityEngine
     {
         private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
         internal static void ResetContacts()
         {

@@ -96,7 +96,7 @@ namespace UnityEngine
 
     public enum LogType
     {
-        Error, Assert, Warning, Log, Exception
+        Assert, Log, Exception
     }
 
     public static class Application

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum EventType
     {
-        MouseDown, MouseUp, MouseDrag, Repaint, Layout, Used
+        MouseDown, Repaint, Used
     }
 
     public class Event
