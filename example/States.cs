@@ -112,7 +112,9 @@ namespace NordeTix.Example
 
             GameObject level = Go("Level", main);
             SpriteRenderer belt = SpriteOn(Go("BeltBackground", level));
-            Add<UvAnimation>(level, "uvRenderer", belt, "uvX", AnimationCurve.Constant(0, 1, 0), "uvY", AnimationCurve.Linear(0, 0, 1, -1));
+            AnimationCurve beltScroll = AnimationCurve.Linear(0, 0, 1, -1);
+            beltScroll.postWrapMode = WrapMode.Loop;
+            Add<UvAnimation>(level, "uvRenderer", belt, "uvX", AnimationCurve.Constant(0, 1, 0), "uvY", beltScroll);
             ConveyorBeltItem[] items = BeltItems(out ShootingToyController shootingToy);
             EnemyProjectileController enemyShot = EngineHost.Prefab(() => EnemyShot(shootingToy));
             List<Renderer> plankRenderers = new List<Renderer>();

@@ -74,7 +74,7 @@ namespace NordeTix.Tests
             LevelController level = Play();
             Quiet(level);
             Renderer belt = Named<Renderer>("BeltBackground");
-            EngineHost.Run(0.5f);
+            EngineHost.Run(1.5f);
             Assert.Equal(-0.5f, belt.material.GetVector("_MainTex_ST").w, 1);
 
             Hold(2);

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-
         public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
 
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -78,13 +76,7 @@ namespace UnityEngine
 
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
-
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
 
@@ -261,8 +253,6 @@ namespace UnityEngine
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -333,11 +323,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Hermite curve over its keys, clamped at its ends.</summary>
+    public enum WrapMode
+    {
+        Loop = 2
+    }
+
+    /// <summary>Hermite curve over its keys, clamped at its ends unless set to loop after the last.</summary>
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField] private List<Keyframe> m_Keys = new List<Keyframe>();
+        [SerializeField] private WrapMode m_PostInfinity;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -363,6 +359,12 @@ namespace UnityEngine
             return m_Keys.FindIndex(k => k.time == time);
         }
 
+        public WrapMode postWrapMode
+        {
+            get { return m_PostInfinity; }
+            set { m_PostInfinity = value; }
+        }
+
         public float Evaluate(float time)
         {
             if (m_Keys.Count == 0)
@@ -370,12 +372,17 @@ namespace UnityEngine
                 return 0;
             }
 
+            Keyframe last = m_Keys[m_Keys.Count - 1];
+            if (postWrapMode == WrapMode.Loop && time > last.time)
+            {
+                time = m_Keys[0].time + (time - m_Keys[0].time) % (last.time - m_Keys[0].time);
+            }
+
             if (time <= m_Keys[0].time)
             {
                 return m_Keys[0].value;
             }
 
-            Keyframe last = m_Keys[m_Keys.Count - 1];
             if (time >= last.time)
             {
                 return last.value;
