@@ -10,7 +10,8 @@ namespace NordeTix.Ui {
 
         public void BindEvent(Action onClickCallback) => this.onClickCallback = onClickCallback;
 
-        private void Awake() {
+        protected override void Awake() {
+            base.Awake();
             onClick.AddListener(() => onClickCallback?.Invoke());
         }
     }

@@ -81,13 +81,11 @@ namespace UnityEngine.UI
     {
         public string text = string.Empty;
         public Font font;
-        public Color color = Color.white;
     }
 
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
 
         public RectTransform rectTransform => transform as RectTransform;
 
@@ -111,5 +109,10 @@ namespace UnityEngine.UI
         public bool interactable = true;
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        /// <summary>Where the engine's button finds its target graphic; nothing is drawn here.</summary>
+        protected virtual void Awake()
+        {
+        }
     }
 }
