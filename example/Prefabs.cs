@@ -99,7 +99,6 @@ namespace NordeTix.Example
         private static T Toy<T>(string name, ConveyorBeltItemType type, float hp, int score, int coins, params AnimationClip[] clips) where T : ToyController
         {
             List<AnimationClip> all = new List<AnimationClip> { Clip("ToyHit", 0.1f), Clip("ToyColored", 0.3f, 0.3f, "Destroy"), Clip("ToyFall", 0.3f, 0.3f, "Destroy") };
-            all.RemoveAll(clip => System.Array.Exists(clips, own => own.name == clip.name));
             all.AddRange(clips);
             T toy = Item<T>(name, type, out Animator animator, all.ToArray());
             GameObject body = Go("Body", toy.gameObject);
@@ -163,7 +162,7 @@ namespace NordeTix.Example
                 "freezeTime", 1f);
 
             GameObject spawner = Go("SplitterSpawner");
-            SplitterToyController splitter = Toy<SplitterToyController>("SplitterBigToy", ConveyorBeltItemType.SplitterBigToy, 2, 3, 2, Clip("ToyColored", 0.8f, 0.8f, "Destroy"));
+            SplitterToyController splitter = Toy<SplitterToyController>("SplitterBigToy", ConveyorBeltItemType.SplitterBigToy, 2, 3, 2);
             Set(splitter, "spawnerProjectilePrefab", Add<SpawnerProjectile>(spawner,
                 "trailsPS", Particles(spawner, 0.5f, true),
                 "projectileRenderer", SpriteOn(Go("Toy", spawner)),

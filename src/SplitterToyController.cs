@@ -61,11 +61,9 @@ namespace NordeTix
         public override void OnDespawn() {
             base.OnDespawn();
 
-            // The last launched spawner is kept so it can go back to the pool when this toy
-            // despawns.
-            if (spawnerProjectile != null) {
-                spawnerPool.Put(spawnerProjectile);
-            }
+            // A launched spawner goes back to the pool by itself when it lands, so the toy only
+            // lets go of it here.
+            spawnerProjectile = null;
         }
 
         private void Awake() {
