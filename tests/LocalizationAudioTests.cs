@@ -117,6 +117,7 @@ namespace NordeTix.Tests
             Assert.Equal(-80f, Mixer("MusicVolume"));
             Audio.MasterVolume = 0.5f;
             Assert.Equal(-40f, Mixer("MasterVolume"));
+            Assert.Equal(0.5f, Audio.MasterVolume);
         }
 
         private static void UiToggleOff(string name)

@@ -21,8 +21,7 @@ namespace NordeTix.Audio
 		private AudioObjectCollection audioObjectCollection = null;
 
 		/// <summary>
-		/// Despite the name, these hold the normalized 0..1 value last set, not decibels; the
-		/// getters still pass them through the dB conversion.
+		/// These hold the decibels last sent to the mixer; the getters turn them back into 0..1.
 		/// </summary>
 		private float masterVolume = default;
 		private float musicVolume = default;
@@ -44,8 +43,8 @@ namespace NordeTix.Audio
 			get { return DbToNormalizedVolume(masterVolume); }
 			set
 			{
-				masterVolume = value;
-				mainAudioMixer.SetFloat(MASTER_VOLUME_PROPERTY, NormalizedVolumeToDb(masterVolume));
+				masterVolume = NormalizedVolumeToDb(value);
+				mainAudioMixer.SetFloat(MASTER_VOLUME_PROPERTY, masterVolume);
 			}
 		}
 
@@ -62,8 +61,8 @@ namespace NordeTix.Audio
 			get { return DbToNormalizedVolume(musicVolume); }
 			set
 			{
-				musicVolume = value;
-				mainAudioMixer.SetFloat(MUSIC_VOLUME_PROPERTY, NormalizedVolumeToDb(musicVolume));
+				musicVolume = NormalizedVolumeToDb(value);
+				mainAudioMixer.SetFloat(MUSIC_VOLUME_PROPERTY, musicVolume);
 			}
 		}
 
@@ -72,8 +71,8 @@ namespace NordeTix.Audio
 			get { return DbToNormalizedVolume(effectVolume); }
 			set
 			{
-				effectVolume = value;
-				mainAudioMixer.SetFloat(EFFECT_VOLUME_PROPERTY, NormalizedVolumeToDb(effectVolume));
+				effectVolume = NormalizedVolumeToDb(value);
+				mainAudioMixer.SetFloat(EFFECT_VOLUME_PROPERTY, effectVolume);
 			}
 		}
 
