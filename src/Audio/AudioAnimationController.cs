@@ -34,6 +34,9 @@ namespace NordeTix.Audio
 
 		public void Play(AudioObject audioObject)
 		{
+			if (IsAudioObjectAlreadyPlaying(audioObject))
+				return;
+
 			this.audioObject = audioObject;
 			// Fade curves are evaluated from 0 to 1, so fadeInAC and fadeOutAC should be authored
 			// over that range.
@@ -50,9 +53,6 @@ namespace NordeTix.Audio
 				audioSource.time = Mathf.Clamp(audioObject.timeOffset, 0, audioSource.clip.length - 0.1f);
 			else
 				audioSource.time = 0;
-
-			if (IsAudioObjectAlreadyPlaying(audioObject))
-				return;
 
 			audioSource.volume = audioObject.fadeInAC.Evaluate(0) * audioObject.Volume;
 
