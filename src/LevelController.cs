@@ -234,8 +234,8 @@ namespace NordeTix
                 conveyorBeltControllers[controllerId].OnReset();
 
             matchStartTime = Time.time;
-            // Makes a fresh copy of the current copy, so repeat counters, the tutorial list and
-            // the current bucket carried on it start from their state at that point.
+            // Makes a fresh copy of the current copy. Instantiate carries only serialized fields,
+            // so repeat counters, the tutorial list and the current bucket start anew.
             levelData = Instantiate(levelData);
             numberOfRainbowBombTriggers = 0;
             numberOfRainbowWeaponTriggers = 0;
