@@ -21,10 +21,17 @@ namespace   NordeTix
         private void Awake()
         /******************/
         {
-            // Ad callbacks are hooked in Awake and never removed, so they keep firing while this
-            // component is disabled.
+            // Ad callbacks are hooked in Awake and removed only in OnDestroy, so they keep firing
+            // while this component is disabled.
             TDCallbacks.AdDidDisplay += AdDidDisplay;
             TDCallbacks.AdClosed += AdClosed;
+        }
+
+        private void OnDestroy()
+        /*********************/
+        {
+            TDCallbacks.AdDidDisplay -= AdDidDisplay;
+            TDCallbacks.AdClosed -= AdClosed;
         }
 
         private void OnEnable()

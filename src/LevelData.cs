@@ -346,9 +346,9 @@ namespace NordeTix
 
         public SegmentData GetSegmentData(ref float[] laneSpeeds)
         {
-            // Test mode always draws from testBucket. Skip rules only choose which bucket's curve
-            // sets the starting speeds, evaluated at time 0.
-            if (enableTestBucket)
+            // Test mode draws from testBucket while one is set. Skip rules only choose which
+            // bucket's curve sets the starting speeds, evaluated at time 0.
+            if (enableTestBucket && testBucket != null)
             {
                 SegmentBucket skippedToTestBucket = null;
                 for (int i = bucketSkipRules.Length - 1; i >= 0; i--)
