@@ -392,10 +392,10 @@ namespace NordeTix
                 TutorialSegment tutorialSegment = TryToGetNextTutorialSegment();
                 if (tutorialSegment != null)
                 {
-                    // Replaces the caller's array with the segment's own speed array, so the
-                    // caller now holds a reference to it. That array needs at least four entries
-                    // for the debug line.
-                    laneSpeeds = tutorialSegment.segmentData.laneSpeeds;
+                    // Replaces the caller's array with a copy of the segment's own speeds, so
+                    // later draws never write into the segment. That array needs at least four
+                    // entries for the debug line.
+                    laneSpeeds = (float[])tutorialSegment.segmentData.laneSpeeds.Clone();
                     tutorialSegment.segmentData.isTutorial = true;
                     bucketInfo = string.Format("/");
                     levelInfo = string.Format("Level: {0}", tutorialSegment.segmentData.name);

@@ -33,6 +33,11 @@ namespace NordeTix.Tests
             float height = items[0].transform.position.y;
             EngineHost.Run(1f);
             Assert.Equal(height - 0.8f, items[0].transform.position.y, 1);
+
+            EngineHost.Run(3f);
+            level.OnReset();
+            EngineHost.Run(0.25f);
+            Assert.All(level.GetConveyorBeltControllers(), lane => Assert.Equal(0.8f, lane.MovementSpeed));
         }
 
         [Fact]
