@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 22 to 25: game events, tap detection, the segment editor and the debug menu data.</summary>
+    /// <summary>Game events, tap detection, the segment editor and the debug menu data.</summary>
     public class EditorTests : GameTest
     {
         [Fact]

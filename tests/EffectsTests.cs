@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Job 21: effects, camera and belt visuals, and job 26: the controls tutorial.</summary>
+    /// <summary>Effects, camera and belt visuals and the controls tutorial.</summary>
     public class EffectsTests : GameTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 1 to 4: loading, screens, dialogs and the privacy policy.</summary>
+    /// <summary>Loading, screens, dialogs and the privacy policy.</summary>
     public class FlowTests : GameTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Job 6: segments from LevelData on the four belts.</summary>
+    /// <summary>Segments from LevelData on the four belts.</summary>
     public class LevelTests : GameTest
     {
         private static SegmentData Draw(LevelController level, out float[] speeds)

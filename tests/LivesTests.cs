@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 11 and 12: escaped toys cost lives; a rewarded video revives once a match.</summary>
+    /// <summary>Escaped toys cost lives; a rewarded video revives once a match.</summary>
     public class LivesTests : GameTest
     {
         private static void Escape(LevelController level, int count)

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 5 and 16: the language file on the screens, and sound through the pools and mixer.</summary>
+    /// <summary>The language file on the screens, and sound through the pools and mixer.</summary>
     public class LocalizationAudioTests : GameTest
     {
         private static AudioManager Audio => JuicyManager<AudioManager>.Instance;

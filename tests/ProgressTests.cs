@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 13, 14, 15 and 20: match end, upgrades, the toy collection and saving.</summary>
+    /// <summary>Match end, upgrades, the toy collection and saving.</summary>
     public class ProgressTests : GameTest
     {
         private static string TextOf(string name)

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 17, 18 and 19 and the location query: ads, the no-ads purchase, analytics.</summary>
+    /// <summary>Ads, the no-ads purchase, analytics and the location query.</summary>
     public class ServicesTests : GameTest
     {
         private static float Mixer(string parameter)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 7 and 8: holding fires paint; a shot damages the one item it meets.</summary>
+    /// <summary>Holding fires paint; a shot damages the one item it meets.</summary>
     public class ShootingTests : GameTest
     {
         private static JuicyCharacterController Character => JuicyManager<PlayerManager>.Instance.CharacterController;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTix.Tests
 {
-    /// <summary>Jobs 9 and 10: the toys' own behaviours and the power-ups.</summary>
+    /// <summary>The toys' own behaviours and the power-ups.</summary>
     public class ToyTests : GameTest
     {
         private static JuicyCharacterController Character => JuicyManager<PlayerManager>.Instance.CharacterController;
