@@ -394,15 +394,15 @@ namespace NordeTix
 
         public List<ConveyorBeltItem> GetActiveConveyorBeltItems()
         {
-            List<ConveyorBeltItem> aux_conveyorBeltItems = new List<ConveyorBeltItem>();
+            List<ConveyorBeltItem> activeConveyorBeltItems = new List<ConveyorBeltItem>();
             for (int i = 0; i < conveyorBeltControllers.Length; i++)
             {
                 var laneItems = conveyorBeltControllers[i].GetActiveConveyorBeltItems();
                 for (int j = 0; j < laneItems.Count; j++)
-                    aux_conveyorBeltItems.Add(laneItems[j]);
+                    activeConveyorBeltItems.Add(laneItems[j]);
             }
 
-            return aux_conveyorBeltItems;
+            return activeConveyorBeltItems;
         }
 
         public void RecycleConveyorBeltItem(ConveyorBeltItem item)

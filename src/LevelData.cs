@@ -458,12 +458,12 @@ namespace NordeTix
             bucketInfo = string.Format("Bucket: {0}/{1} ({2})", currentBucketId, segmentBuckets.Count - 1,
                 currentBucket.bucketName);
 
-            var segmentData1 = currentBucket.GetNextSegmentData(ref laneSpeeds);
+            var bucketSegmentData = currentBucket.GetNextSegmentData(ref laneSpeeds);
 
             laneSpeedInfo = string.Format("Speeds: {0}/{1}/{2}/{3}", laneSpeeds[0], laneSpeeds[1], laneSpeeds[2],
                 laneSpeeds[3]);
 
-            return segmentData1;
+            return bucketSegmentData;
         }
 
         public void InsertDuplicatedSegmentData(SegmentBucket original, SegmentBucket duplicate)

@@ -26,10 +26,10 @@ namespace NordeTix {
 			{
 				// if a heart is lost but still shown, play its animation
 				// else enable it
-				bool currentLiveCountLargerGreaterIndex = i < newLivesCount;
-				if (currentLiveCountLargerGreaterIndex)
+				bool isHeartLeft = i < newLivesCount;
+				if (isHeartLeft)
 				{
-					lives[i].enabled = currentLiveCountLargerGreaterIndex;
+					lives[i].enabled = isHeartLeft;
 				}
 				else 
 				{

@@ -36,14 +36,14 @@ namespace NordeTix
             {
                 if (ps[j].isPlaying)
                 {
-                    int sims = ps[j].GetParticles(particles);
-                    for (int i = 0; i < sims; i++)
+                    int particleCount = ps[j].GetParticles(particles);
+                    for (int i = 0; i < particleCount; i++)
                     {
-                        var w = ps[j].main.simulationSpace == ParticleSystemSimulationSpace.World
+                        var worldPosition = ps[j].main.simulationSpace == ParticleSystemSimulationSpace.World
                         ? particles[i].position
                         : ps[j].transform.TransformPoint(particles[i].position);
 
-                        ConveyorBeltController closestLaneController = levelController.GetConveyorBeltControllerFromPositionX(w.x);
+                        ConveyorBeltController closestLaneController = levelController.GetConveyorBeltControllerFromPositionX(worldPosition.x);
                         
                         // Particles outside every lane keep their current velocity.
                         if (closestLaneController != null)
@@ -54,7 +54,7 @@ namespace NordeTix
                     }
 
                     // Writes back only the count read, so unused buffer slots are never applied.
-                    ps[j].SetParticles(particles, sims);
+                    ps[j].SetParticles(particles, particleCount);
                 }
             }
         }

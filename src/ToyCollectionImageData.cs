@@ -24,12 +24,12 @@ namespace NordeTix
 		/// </summary>
 		public ToyCollectionImageItem GetToyCollectionImageItem(ConveyorBeltItemType conveyorBeltItemType, int level) {
 			
-			List<ToyCollectionImageItem> toyCollectionImageItem = null;
+			List<ToyCollectionImageItem> toyCollectionImageItems = null;
 			// TryGetValue leaves the list null when the key is missing, and the check below turns
 			// that into a null result.
-			toyCollection.TryGetValue(conveyorBeltItemType, out toyCollectionImageItem);
-			if (toyCollectionImageItem != null && level < toyCollectionImageItem.Count) {
-				return toyCollectionImageItem[level];
+			toyCollection.TryGetValue(conveyorBeltItemType, out toyCollectionImageItems);
+			if (toyCollectionImageItems != null && level < toyCollectionImageItems.Count) {
+				return toyCollectionImageItems[level];
 			}
 			return null;
 		}
