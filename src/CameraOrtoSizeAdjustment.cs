@@ -65,7 +65,7 @@ namespace NordeTix
 
         private float GetAspectRatio()
         {
-            return (float)Screen.width / (float)Screen.height;
+            return (float)Screen.width / Screen.height;
         }
         #endregion  //PRIVATE METHODS
     }

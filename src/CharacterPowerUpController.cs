@@ -60,7 +60,6 @@ namespace NordeTix
             // dropped; unlike expiry, no disabled event is raised.
             for (int tpuIndex = timedPowerUps.Count - 1; tpuIndex >= 0; --tpuIndex)
             {
-                TimedPowerUp tpu = timedPowerUps[tpuIndex];
                 for (int i = 0; i < powerUpControllers.Count; ++i)
                 {
                     if (timedPowerUps[tpuIndex].powerUpItem.PowerUpType == powerUpControllers[i].PowerUpType)

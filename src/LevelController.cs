@@ -99,8 +99,7 @@ namespace NordeTix
             // once. If every lane is blocked, the item is silently dropped.
             var triesLeft = conveyorBeltControllers.Length;
 
-            var laneEnd = conveyorBeltControllers.Length;
-            var currentLaneId = Random.Range(0, laneEnd);
+            var currentLaneId = Random.Range(0, conveyorBeltControllers.Length);
 
             while (triesLeft > 0)
             {

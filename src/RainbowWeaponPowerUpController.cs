@@ -1,4 +1,3 @@
-using NordeTix;
 using NordeTix.Logic;
 
 namespace NordeTix

@@ -54,7 +54,7 @@ namespace NordeTix
        
         IEnumerator SpawnAndUpdateProjectile()
         {
-            var proj = Instantiate<Image>(originalProjectile);
+            var proj = Instantiate(originalProjectile);
             proj.gameObject.SetActive(true);
             proj.transform.SetParent(activeBooletParent, false);
             // Set after parenting so the copy starts at the template's world position.

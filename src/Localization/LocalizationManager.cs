@@ -86,8 +86,6 @@ namespace NordeTix.Localization
 
 		public void Register(LocalizationController localizationController)
 		{
-			LocalizationKey localizationKey = localizationController.GetLocalizationKey();
-
 			if (this.localizationControllers.Contains(localizationController))
 			{
 				return;
