@@ -152,20 +152,19 @@ namespace NordeTix
         private void TryToSwitchLane()
         {
             int laneId = conveyorBeltController.LaneId;
-            // Each flag is true when that neighbour would have no collision at the toy's height,
-            // meaning the lane is free.
-            bool leftLaneTaken = false, rightLaneTaken = false;
+            // Each flag is true when that neighbour would have no collision at the toy's height.
+            bool leftLaneFree = false, rightLaneFree = false;
             // The left neighbour is checked only above lane 0 and the right one only below lane 3.
             if (laneId > 0)
             {
-                leftLaneTaken = conveyorBeltController.GetLevelController().GetConveyorBeltControllers()[laneId - 1].WouldCollideWithItemOnLane(this, transform.position.y) == false;
+                leftLaneFree = conveyorBeltController.GetLevelController().GetConveyorBeltControllers()[laneId - 1].WouldCollideWithItemOnLane(this, transform.position.y) == false;
             }
             if (laneId < 3)
             {
-                rightLaneTaken = conveyorBeltController.GetLevelController().GetConveyorBeltControllers()[laneId + 1].WouldCollideWithItemOnLane(this, transform.position.y) == false;
+                rightLaneFree = conveyorBeltController.GetLevelController().GetConveyorBeltControllers()[laneId + 1].WouldCollideWithItemOnLane(this, transform.position.y) == false;
             }
 
-            if (leftLaneTaken && rightLaneTaken)
+            if (leftLaneFree && rightLaneFree)
             {
                 // When both sides are free, each is picked about half the time.
                 if (Random.Range(0f, 1f) < 0.5f)
@@ -178,11 +177,11 @@ namespace NordeTix
                     JumpToLane(laneId + 1);
                 }
             }
-            else if (leftLaneTaken)
+            else if (leftLaneFree)
             {
                 JumpToLane(laneId - 1);
             }
-            else if (rightLaneTaken)
+            else if (rightLaneFree)
             {
                 JumpToLane(laneId + 1);
             }

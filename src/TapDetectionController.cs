@@ -22,10 +22,10 @@ namespace NordeTix
 		private bool isSessionActive = false;
 		private int tapCount = 0;
 		/// <summary>
-		/// Counts how long the button is held, not the gap between taps; a press shorter than
-		/// sensitivity seconds counts as a tap.
+		/// How long the button has been held; a press shorter than sensitivity seconds counts as a
+		/// tap.
 		/// </summary>
-		private float timeBetweenTouches = 0.0f;
+		private float touchHoldTime = 0.0f;
         
         
 		/// <summary>
@@ -70,18 +70,18 @@ namespace NordeTix
 		{
 			if (Input.GetMouseButton(0) == true)
 			{
-				timeBetweenTouches += Time.deltaTime;
+				touchHoldTime += Time.deltaTime;
 			}
 
 
 			if (Input.GetMouseButtonUp(0) == true)
 			{
-				if (timeBetweenTouches < sensitivity)
+				if (touchHoldTime < sensitivity)
 				{
 					tapCount++;
 				}
 				// Reset on every release, so long presses never add to the next tap.
-				timeBetweenTouches = 0.0f;
+				touchHoldTime = 0.0f;
 			}
 		}
 	}
