@@ -16,7 +16,7 @@ namespace NordeTix
 		[SerializeField]
 		private string shaderVariableName = "_MainTex_ST";
 		private int scaleOffsetID = -1;
-		private Vector4 originalTilingOffset;
+		private Vector4 tilingOffset;
 
 		void Awake()
 		{
@@ -35,10 +35,10 @@ namespace NordeTix
 
 			// Reads the current tiling and replaces only the offset (z, w), keeping the tiling
 			// scale. Accessing .material gives this renderer its own material instance.
-			originalTilingOffset = uvRenderer.material.GetVector(scaleOffsetID);
-			originalTilingOffset.z = u;
-			originalTilingOffset.w = v;
-			uvRenderer.material.SetVector(scaleOffsetID, originalTilingOffset);
+			tilingOffset = uvRenderer.material.GetVector(scaleOffsetID);
+			tilingOffset.z = u;
+			tilingOffset.w = v;
+			uvRenderer.material.SetVector(scaleOffsetID, tilingOffset);
 		}
 	}
 }
